@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BeastBreaker.Data
+{
+    public class BiomeData : ScriptableObject
+    {
+    }
+}

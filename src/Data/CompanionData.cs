@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BeastBreaker.Data
+{
+    public class CompanionData : ScriptableObject
+    {
+        public string id;
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace BeastBreaker.Data
+{
+    public class QuestData : ScriptableObject
+    {
+        public BiomeData biome;
+        public QuestData chainedQuest;
+    }
+}

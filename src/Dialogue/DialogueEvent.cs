@@ -1,0 +1,14 @@
+namespace BeastBreaker.Dialogue
+{
+    public enum DialogueEventType
+    {
+        DialogueScript,
+        Quest
+    }
+
+    public class DialogueEvent
+    {
+        public string id;
+        public DialogueEventType type;
+    }
+}
