@@ -368,5 +368,6 @@ public class StoryTester : MonoBehaviour
                 GlobalGameData.I.dialogueManager.EnableAccessPoint(data.id);
             }
         }
+        Addressables.Release(handle);
     }
 }

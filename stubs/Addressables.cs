@@ -41,6 +41,10 @@ namespace UnityEngine.AddressableAssets
             return Handle(assets);
         }
 
+        public static void Release<T>(AsyncOperationHandle<T> handle)
+        {
+        }
+
         private static AsyncOperationHandle<T> Handle<T>(T result)
         {
             return new AsyncOperationHandle<T> { Task = Task.FromResult(result) };
