@@ -145,9 +145,9 @@ public class StoryTester : MonoBehaviour
         GlobalGameData data = GlobalGameData.I;
         // Companions with only a visibility or usability override are listed too. Union drops
         // duplicates, so each companion appears once.
-        var visDict = data.avatarData.companionVisibilityOverride.Keys;
-        var useDict = data.avatarData.companionUsabilityOverride.Keys;
-        foreach (CompanionData character in data.avatarData.unlockedCompanions.Union(visDict).Union(useDict))
+        var visKeys = data.avatarData.companionVisibilityOverride.Keys;
+        var useKeys = data.avatarData.companionUsabilityOverride.Keys;
+        foreach (CompanionData character in data.avatarData.unlockedCompanions.Union(visKeys).Union(useKeys))
         {
             chars.Add($"{character.id} - V:{data.avatarData.GetCompanionVisibility(character)} U:{data.avatarData.GetCompanionUsability(character)}");
         }
