@@ -128,7 +128,7 @@ public class StoryTester : MonoBehaviour
             }
             else if (fulfilled)
             {
-                events.Add($"{e.id}");
+                events.Add(e.id);
             }
             else
             {
