@@ -338,11 +338,11 @@ public class StoryTester : MonoBehaviour
         {
             recentConvos.Add($"<b><color=white>{script.trigger}/{script.id} ({script.type})</color></b>");
             DialogueDataObj dialogueObj = await AssetManager.I.Load<DialogueDataObj>(script.dialogueData, AssetGroup.Dialogue, "dialogue data scriptable object");
-            foreach (DialogueLineData dialogue in dialogueObj.data.lines)
+            foreach (DialogueLineData line in dialogueObj.data.lines)
             {
-                if (!string.IsNullOrEmpty(dialogue.text))
+                if (!string.IsNullOrEmpty(line.text))
                 {
-                    recentConvos.Add($"{dialogue.actor}: {dialogue.text}");
+                    recentConvos.Add($"{line.actor}: {line.text}");
                 }
             }
             // Completing each script here lets its follow-up events become active before the next
